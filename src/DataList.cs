@@ -20,6 +20,18 @@ namespace programKin
 
 	public class DataListKina : ObservableCollection<DataNodeKina> { }
 
+	public class DataNodeKina
+	{
+		public string id { get; set; }
+		public string kraj { get; set; }
+		public string nazev { get; set; }
+		public string adresa { get; set; }
+		public string latitude { get; set; }
+		public string longitude { get; set; }
+		public string vzdalenost { get; set; }
+		public string www { get; set; }
+	}
+
 	public class DataListFilmy : ObservableCollection<DataNodeFilmy> { }
 
 	public class DataNodeFilmy
