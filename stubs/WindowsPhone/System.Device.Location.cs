@@ -5,7 +5,7 @@ using System.Threading;
 
 namespace System.Device.Location
 {
-	public enum GeoPositionAccuracy { Default, High }
+	public enum GeoPositionAccuracy { Default }
 
 	public class GeoCoordinate
 	{

@@ -14,24 +14,19 @@ namespace System.Windows.Controls
 		public object Content
 		{
 			get => content;
-			set { content = value; SetOnlyChild(value); }
+			set
+			{
+				content = value;
+				Children.Clear();
+				if (value is UIElement element)
+					base.AddChild(element);
+			}
 		}
 
 		internal override void AddChild(UIElement child) => Content = child;
 	}
 
-	public class UserControl : Control
-	{
-		UIElement content;
-
-		public UIElement Content
-		{
-			get => content;
-			set { content = value; SetOnlyChild(value); }
-		}
-
-		internal override void AddChild(UIElement child) => Content = child;
-	}
+	public class UserControl : Control { }
 
 	public class Page : UserControl { }
 
@@ -41,18 +36,7 @@ namespace System.Windows.Controls
 
 	public class StackPanel : Panel { }
 
-	public class Border : FrameworkElement
-	{
-		UIElement child;
-
-		public UIElement Child
-		{
-			get => child;
-			set { child = value; SetOnlyChild(value); }
-		}
-
-		internal override void AddChild(UIElement element) => Child = element;
-	}
+	public class Border : FrameworkElement { }
 
 	public class TextBlock : FrameworkElement
 	{

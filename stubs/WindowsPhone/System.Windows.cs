@@ -47,17 +47,8 @@ namespace System.Windows
 		/// <summary>There is no layout pass to run.</summary>
 		public void UpdateLayout() { }
 
-		/// <summary>A child element of the XAML; panels keep them all, content holders the last.</summary>
-		internal virtual void AddChild(UIElement child) => Attach(child);
-
-		internal void SetOnlyChild(object child)
-		{
-			Children.Clear();
-			if (child is UIElement element)
-				Attach(element);
-		}
-
-		void Attach(UIElement child)
+		/// <summary>A child element of the XAML; a content control holds it as its content.</summary>
+		internal virtual void AddChild(UIElement child)
 		{
 			child.Parent = this;
 			Children.Add(child);
