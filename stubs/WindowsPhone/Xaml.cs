@@ -31,7 +31,11 @@ namespace WindowsPhone
 			{
 				var created = Activator.CreateInstance(TypeOf(Node.Name));
 				if (created is DataTemplate template)
-					template.Content = new Element { Node = Node.Elements().Single(), Root = Root, Resources = Resources };
+				{
+					// A template's names are its own per item, not the file's.
+					template.Content = Part(Node.Elements().Single());
+					template.Content.Names = null;
+				}
 				else
 					Apply(created, dataContext);
 				return created;
@@ -43,7 +47,7 @@ namespace WindowsPhone
 					Set(target, attribute, dataContext);
 				foreach (var child in Node.Elements())
 				{
-					var part = new Element { Node = child, Root = Root, Resources = Resources, Names = Names };
+					var part = Part(child);
 					if (child.Name.LocalName.Contains('.'))
 						part.SetProperty(target, child.Name.LocalName.Split('.')[1], dataContext);
 					else
@@ -59,7 +63,7 @@ namespace WindowsPhone
 					return;
 				foreach (var child in Node.Elements())
 				{
-					var value = new Element { Node = child, Root = Root, Resources = Resources, Names = Names }.Create(dataContext);
+					var value = Part(child).Create(dataContext);
 					var key = (string)child.Attribute(X + "Name") ?? (string)child.Attribute(X + "Key");
 					if (name == "Resources")
 						Resources[key] = value;
@@ -114,6 +118,9 @@ namespace WindowsPhone
 					return;
 				property.SetValue(target, value);
 			}
+
+			/// <summary>A child node, read in the same file.</summary>
+			Element Part(XElement node) => new Element { Node = node, Root = Root, Resources = Resources, Names = Names };
 
 			static string Inner(string markup) => markup.Substring(markup.IndexOf(' ') + 1).TrimEnd('}').Trim();
 		}

@@ -38,6 +38,7 @@ namespace kinodata
 		{
 			string Arg(string name) => query[name].ToString();
 			bool Asked(string form) => Arg(form) == "ano";
+			bool AskedFor(string what) => Asked(what + "DlePolohy") || Asked(what + "DleKraje");
 
 			if (Asked("kraje"))
 				return data.Elements("kraj").Select(kraj => Row("item", kraj, "id", "nazev"));
@@ -66,15 +67,16 @@ namespace kinodata
 			var screenings = data.Elements("predstaveni")
 				.Where(p => cinemas.Any(c => (string)c.kino.Attribute("id") == (string)p.Attribute("kino")))
 				.OrderBy(p => (int)p.Attribute("den")).ThenBy(p => (string)p.Attribute("hraciDoba"));
+			bool located = byPosition || Arg("kraj") != "";
 			XElement Film(XElement screening) => data.Elements("film").Single(f => (string)f.Attribute("id") == (string)screening.Attribute("film"));
 
-			if ((Asked("kinaDlePolohy") || Asked("kinaDleKraje")) && (byPosition || Arg("kraj") != ""))
+			if (AskedFor("kina") && located)
 				return cinemas.Select(c => CinemaRow(c.kino, c.vzdalenost, false));
 
-			if ((Asked("filmyDlePolohy") || Asked("filmyDleKraje")) && (byPosition || Arg("kraj") != ""))
+			if (AskedFor("filmy") && located)
 				return screenings.Select(Film).Distinct().Select(film => Row("item", film, "id", "nazev", "img"));
 
-			if ((Asked("kinoDlePolohy") || Asked("kinoDleKraje")) && Arg("kino") != "")
+			if (AskedFor("kino") && Arg("kino") != "")
 				return cinemas.Where(c => (string)c.kino.Attribute("id") == Arg("kino"))
 					.SelectMany(c => screenings.Where(p => (string)p.Attribute("kino") == Arg("kino"))
 						.Select(p => new XElement("itemPROGRAM",
@@ -82,7 +84,7 @@ namespace kinodata
 							Field("img", Film(p)), Field("hraciDoba", p), new XElement("dnesZitraPozitri", (string)p.Attribute("den"))))
 						.Prepend(CinemaRow(c.kino, c.vzdalenost, true)));
 
-			if ((Asked("filmDlePolohy") || Asked("filmDleKraje")) && Arg("film") != "" && (byPosition || Arg("kraj") != ""))
+			if (AskedFor("film") && Arg("film") != "" && located)
 				return data.Elements("film").Where(f => (string)f.Attribute("id") == Arg("film"))
 					.SelectMany(film => screenings.Where(p => (string)p.Attribute("film") == Arg("film"))
 						.Select(p => new XElement("itemPROGRAM",
