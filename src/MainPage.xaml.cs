@@ -597,8 +597,8 @@ namespace programKin
 
                 // nacti kina
                 WebClient wcKina = new WebClient();
-                // The requests are chained: the cinema handler starts the film download, and only
-                // the film handler turns the progress bar off.
+                // The requests are chained: the cinema handler starts the film download, and the
+                // film handler turns the progress bar off, or the cinema handler when it fails.
                 wcKina.DownloadStringCompleted += new DownloadStringCompletedEventHandler(wcKina_DownloadStringCompleted);
 
                 if (selectedItem.id == "0")
@@ -730,6 +730,7 @@ namespace programKin
                 nodeKina.id = "0";
                 nodeKina.adresa = "Při načítání dat se vyskytla neočekávaná chyba.";
                 ListOfDataKina.Add(nodeKina);
+                performanceProgressBar.IsIndeterminate = false;
 
             }
             // ScrollIntoView with Items[0] throws on an empty list. The separate try keeps that
