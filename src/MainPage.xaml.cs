@@ -277,8 +277,8 @@ namespace programKin
         private void startLocServInBackground()
         {
 
-            BackgroundWorker RSSBackgroundWorker = new BackgroundWorker();
-            RSSBackgroundWorker.DoWork += delegate(object s, DoWorkEventArgs args)
+            BackgroundWorker backgroundWorker = new BackgroundWorker();
+            backgroundWorker.DoWork += delegate(object s, DoWorkEventArgs args)
             {
                 
 
@@ -288,13 +288,13 @@ namespace programKin
 
             };
 
-            RSSBackgroundWorker.RunWorkerCompleted += delegate(object s, RunWorkerCompletedEventArgs args)
+            backgroundWorker.RunWorkerCompleted += delegate(object s, RunWorkerCompletedEventArgs args)
             {
 
 
             };
 
-            RSSBackgroundWorker.RunWorkerAsync();
+            backgroundWorker.RunWorkerAsync();
 
 
 
@@ -497,8 +497,8 @@ namespace programKin
         {
             // The launcher task is shown from a worker. The same pattern is used for every
             // external link on the page.
-            BackgroundWorker RSSBackgroundWorker = new BackgroundWorker();
-            RSSBackgroundWorker.DoWork += delegate(object s, DoWorkEventArgs args)
+            BackgroundWorker backgroundWorker = new BackgroundWorker();
+            backgroundWorker.DoWork += delegate(object s, DoWorkEventArgs args)
             {
 
                 WebBrowserTask wbt = new WebBrowserTask();
@@ -507,13 +507,13 @@ namespace programKin
 
             };
 
-            RSSBackgroundWorker.RunWorkerAsync();
+            backgroundWorker.RunWorkerAsync();
         }
 
         private void Image_Tap_1(object sender, GestureEventArgs e)
         {
-            BackgroundWorker RSSBackgroundWorker = new BackgroundWorker();
-            RSSBackgroundWorker.DoWork += delegate(object s, DoWorkEventArgs args)
+            BackgroundWorker backgroundWorker = new BackgroundWorker();
+            backgroundWorker.DoWork += delegate(object s, DoWorkEventArgs args)
             {
 
                 WebBrowserTask wbt = new WebBrowserTask();
@@ -522,13 +522,13 @@ namespace programKin
 
             };
 
-            RSSBackgroundWorker.RunWorkerAsync();
+            backgroundWorker.RunWorkerAsync();
         }
 
         private void hyperlinkButton1_Click(object sender, RoutedEventArgs e)
         {
-            BackgroundWorker RSSBackgroundWorker = new BackgroundWorker();
-            RSSBackgroundWorker.DoWork += delegate(object s, DoWorkEventArgs args)
+            BackgroundWorker backgroundWorker = new BackgroundWorker();
+            backgroundWorker.DoWork += delegate(object s, DoWorkEventArgs args)
             {
 
                 EmailComposeTask email = new EmailComposeTask();
@@ -538,7 +538,7 @@ namespace programKin
                 email.Show();
             };
 
-            RSSBackgroundWorker.RunWorkerAsync();
+            backgroundWorker.RunWorkerAsync();
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)
@@ -1056,8 +1056,8 @@ namespace programKin
 
  private void buttonDetailKinaWWW_Click(object sender, RoutedEventArgs e)
  {
-     BackgroundWorker RSSBackgroundWorker = new BackgroundWorker();
-     RSSBackgroundWorker.DoWork += delegate(object s, DoWorkEventArgs args)
+     BackgroundWorker backgroundWorker = new BackgroundWorker();
+     backgroundWorker.DoWork += delegate(object s, DoWorkEventArgs args)
      {
 
          WebBrowserTask wbt = new WebBrowserTask();
@@ -1068,7 +1068,7 @@ namespace programKin
 
      };
 
-     RSSBackgroundWorker.RunWorkerAsync();
+     backgroundWorker.RunWorkerAsync();
  }
 
 
@@ -1275,8 +1275,8 @@ namespace programKin
 
          private void buttonDetailFilmuWWW_Click(object sender, RoutedEventArgs e)
          {
-             BackgroundWorker RSSBackgroundWorker = new BackgroundWorker();
-             RSSBackgroundWorker.DoWork += delegate(object s, DoWorkEventArgs args)
+             BackgroundWorker backgroundWorker = new BackgroundWorker();
+             backgroundWorker.DoWork += delegate(object s, DoWorkEventArgs args)
              {
 
                  WebBrowserTask wbt = new WebBrowserTask();
@@ -1286,7 +1286,7 @@ namespace programKin
                  wbt.Show();
              };
 
-             RSSBackgroundWorker.RunWorkerAsync();
+             backgroundWorker.RunWorkerAsync();
          }
 
          private void buttonDetailFilmuZavrit_Click(object sender, RoutedEventArgs e)
