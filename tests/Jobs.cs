@@ -41,7 +41,7 @@ namespace programKin.Tests
 		}
 
 		[Fact]
-		public void Job1_StartsWithTheCinemasAndFilmsNearMyPosition()
+		public void StartsWithTheCinemasAndFilmsNearMyPosition()
 		{
 			var screen = Start(Praha, "show");
 			Assert.Contains("> 1. Moje poloha +- 70 Km", Lines(screen));
@@ -53,7 +53,7 @@ namespace programKin.Tests
 		}
 
 		[Fact]
-		public void Job2_WithoutAFixTheLastSavedPositionIsUsedAfterSixSeconds()
+		public void WithoutAFixTheLastSavedPositionIsUsedAfterSixSeconds()
 		{
 			Start(Praha);
 			var screens = Screens(Start(null, "show", "wait 6", "show"));
@@ -63,7 +63,7 @@ namespace programKin.Tests
 		}
 
 		[Fact]
-		public void Job3_TheSavedRegionIsListedAndRestored()
+		public void TheSavedRegionIsListedAndRestored()
 		{
 			var saved = Start(Praha, "pick listPickerKraje 4", "tap Uložit", "show");
 			Assert.Contains("MessageBox: Uloženo", Lines(saved));
@@ -75,7 +75,7 @@ namespace programKin.Tests
 		}
 
 		[Fact]
-		public void Job4_WithGpsOffTheNextStartAsksAndCancelUsesTheSavedPosition()
+		public void WithGpsOffTheNextStartAsksAndCancelUsesTheSavedPosition()
 		{
 			Start(Praha, "check checkBoxGPS", "tap Uložit");
 			var refused = Start(Brno, "cancel", "show");
@@ -88,7 +88,7 @@ namespace programKin.Tests
 		}
 
 		[Fact]
-		public void Job5_CinemaDetailShowsTodaysScreeningsAndOpensItsWebsite()
+		public void CinemaDetailShowsTodaysScreeningsAndOpensItsWebsite()
 		{
 			var output = Start(Praha, "item KinaListBox 1", "show", "tap www");
 			var detail = Overlay(output);
@@ -99,7 +99,7 @@ namespace programKin.Tests
 		}
 
 		[Fact]
-		public void Job6_FilmDetailShowsTheFilmAndItsScreeningsAndSearchesIt()
+		public void FilmDetailShowsTheFilmAndItsScreeningsAndSearchesIt()
 		{
 			var output = Start(Praha, "item VsechnyFilmyListBox 1", "show", "tap ČSFD");
 			var detail = Overlay(output);
@@ -109,7 +109,7 @@ namespace programKin.Tests
 		}
 
 		[Fact]
-		public void Job7_OverlaysCloseAndBackWithNoneOpenLeavesTheApp()
+		public void OverlaysCloseAndBackWithNoneOpenLeavesTheApp()
 		{
 			var output = Start(Praha, "item KinaListBox 1", "tap zavřít", "show", "item VsechnyFilmyListBox 1", "tap GridBG", "show",
 				"item KinaListBox 2", "back", "show", "back", "show");
@@ -120,7 +120,7 @@ namespace programKin.Tests
 		}
 
 		[Fact]
-		public void Job8_AboutOpensTheMailTheStoreAndThePartners()
+		public void AboutOpensTheMailTheStoreAndThePartners()
 		{
 			var output = Start(Praha, "tap kontakt", "tap další aplikace autora", "tap /Images/partner1.png", "tap /Images/partner2.png");
 			Assert.Equal(new[]
@@ -133,7 +133,7 @@ namespace programKin.Tests
 		}
 
 		[Fact]
-		public void Job9_EveryEleventhGestureOfTheTrialAsksToBuy()
+		public void EveryEleventhGestureOfTheTrialAsksToBuy()
 		{
 			var ten = Enumerable.Repeat("tap LayoutRoot", 5).Concat(Enumerable.Repeat("swipe", 5));
 			var output = Start(Praha, ten.Append("show").Append("swipe").Append("ok").Concat(ten).Append("swipe").Append("cancel").ToArray());
@@ -143,7 +143,7 @@ namespace programKin.Tests
 		}
 
 		[Fact]
-		public void Job10_ErrorsShowTheirRows()
+		public void ErrorsShowTheirRows()
 		{
 			var noPosition = Start(null, "wait 6", "tap Uložit", "show");
 			Assert.Contains("1. Nelze získat souřadnice vaší polohy. Zkuste to později, anebo vyberte oblast ručně.", Lines(noPosition));
